@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class GameCamera : MonoBehaviour
+{
+  /// <summary>
+  /// Empty Awake; the component holds no behaviour.
+  /// </summary>
+  private void Awake()
+  {
+  }
+}

@@ -61,8 +61,8 @@ public class GameColors : MonoBehaviour
   /// </summary>
   private void Start()
   {
-    // Only announces the first colour; mActivePlayerColor is left at its default until
-    // OnChangePlayerColor assigns it.
+    // The first colour is the player's, so the first switch picks a different one.
+    mActivePlayerColor = mColorMats[mFirstColorMatId].mColor;
     mGame.FirePlayerColorChange(mColorMats[mFirstColorMatId]);
   }
 

@@ -38,10 +38,10 @@ namespace Start
                     Engine.Run(seconds);
                     return;
                 case "press" when Enum.TryParse(arg, out KeyCode key):
-                    Input.SetKey(key, true);
-                    return;
-                case "release" when Enum.TryParse(arg, out KeyCode key):
-                    Input.SetKey(key, false);
+                case "release" when Enum.TryParse(arg, out key):
+                    // One frame, so that the game sees the key go down or come up.
+                    Input.SetKey(key, words[0] == "press");
+                    Engine.Frame();
                     return;
                 case "down":
                 case "up":

@@ -218,14 +218,27 @@ namespace UnityEngine
         public string text { get; }
     }
 
+    /// <summary>A gizmo drawn in the scene view: a line (From to To) or a sphere or cube (at From).</summary>
+    public struct GizmoDrawing
+    {
+        public string kind;
+        public Vector3 from, to;
+        public float radius;
+        public Color color;
+    }
+
+    /// <summary>Keeps what OnDrawGizmos drew since Engine.DrawGizmos last cleared it.</summary>
     public static class Gizmos
     {
+        public static readonly List<GizmoDrawing> drawings = new List<GizmoDrawing>();
         public static Color color { get; set; } = Color.white;
-        public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawRay(Vector3 from, Vector3 direction) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
+        static void Add(string kind, Vector3 from, Vector3 to, float radius) =>
+            drawings.Add(new GizmoDrawing { kind = kind, from = from, to = to, radius = radius, color = color });
+        public static void DrawLine(Vector3 from, Vector3 to) { Add("line", from, to, 0); }
+        public static void DrawRay(Vector3 from, Vector3 direction) { Add("line", from, from + direction, 0); }
+        public static void DrawSphere(Vector3 center, float radius) { Add("sphere", center, center, radius); }
+        public static void DrawWireSphere(Vector3 center, float radius) { Add("wiresphere", center, center, radius); }
+        public static void DrawWireCube(Vector3 center, Vector3 size) { Add("wirecube", center, size, 0); }
     }
 
     public sealed class GUILayoutOption { }

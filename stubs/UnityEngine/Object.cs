@@ -24,7 +24,11 @@ namespace UnityEngine
         public RequireComponent(Type type) { m_Type0 = type; }
     }
     [AttributeUsage(AttributeTargets.Method)]
-    public class ContextMenu : Attribute { public ContextMenu(string name) { } }
+    public class ContextMenu : Attribute
+    {
+        public readonly string menuItem;
+        public ContextMenu(string name) { menuItem = name; }
+    }
     [AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
 
     public class Object

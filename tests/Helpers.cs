@@ -35,3 +35,21 @@ public abstract class EngineTest : IDisposable
 
     protected static T Create<T>(string name = "Test") where T : Component => new GameObject(name).AddComponent<T>();
 }
+
+static class Inspector
+{
+    /// <summary>Sets a serialized field, private or not, as the Inspector does.</summary>
+    public static void Set(object target, string field, object value) =>
+        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+
+    /// <summary>Adds a component to an inactive object, lets the caller set its fields, then wakes it.</summary>
+    public static T AddAsleep<T>(string name, System.Action<T> setup) where T : Component
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        T component = go.AddComponent<T>();
+        setup(component);
+        go.SetActive(true);
+        return component;
+    }
+}

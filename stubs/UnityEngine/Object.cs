@@ -160,6 +160,14 @@ namespace UnityEngine
             foreach (Transform child in t) Collect(child, list, includeInactive);
         }
 
+        /// <summary>Calls the named method on every MonoBehaviour of this object, as animation events do.</summary>
+        public void SendMessage(string methodName, object value = null)
+        {
+            foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
+                if (value == null) Engine.Call(mb, methodName);
+                else Engine.Call(mb, methodName, value);
+        }
+
         public static GameObject Find(string name) =>
             Engine.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
     }

@@ -14,6 +14,7 @@ namespace EasyMobile
     public static class GameServices
     {
         static bool sIsInitialized;
+        internal static void Forget() { sIsInitialized = false; }
         public static void Init() { sIsInitialized = true; Debug.Log("GameServices: Init"); }
         public static void ManagedInit() { sIsInitialized = true; Debug.Log("GameServices: ManagedInit"); }
         public static bool IsInitialized() => sIsInitialized;

@@ -248,7 +248,7 @@ public class GameTests : GameTest
     [Fact]
     public void TheMenuReloadsPicksTheModeAndOpensTheServices()
     {
-        StartGame();
+        Engine.LoadSceneNow("Game");
         LoseRound();
         Run("wait 2");
         int score = int.Parse(Text("ScoreShareText").Split(' ')[0]);
@@ -258,7 +258,9 @@ public class GameTests : GameTest
         Assert.True(Shown("InsanityButton").transform.Find("White").gameObject.activeSelf);
         Assert.False(Shown("InsanityButton").transform.Find("Black").gameObject.activeSelf);
         Assert.True(Shown("ZenButton").transform.Find("Black").gameObject.activeSelf);
+        Assert.DoesNotContain("GameServices: Init", log);
         Run("click LeaderboardButton\nwait 0.2");
+        Assert.Contains("GameServices: Init", log);
         Assert.Contains("GameServices: ShowLeaderboardUI High Score", log);
         Run("click ZenButton\nwait 0.2\nclick LeaderboardButton\nwait 0.2");
         Assert.Contains("GameServices: ShowLeaderboardUI Zen", log);

@@ -1,7 +1,6 @@
 // The game's scenes and Resources prefabs, built in code with blank art: only the objects,
-// components, names and field values that the scripts look up, find, load or read
-// (../shared/LAYOUT.md). Materials are plain materials with a colour; there are no meshes,
-// textures or sound clips.
+// components, names and field values that the scripts look up, find, load or read. Materials
+// are plain materials with a colour; there are no meshes, textures or sound clips.
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,7 +1,7 @@
 // Stand-in for Unity's object model (UnityEngine.Object, GameObject, Component, Behaviour,
 // MonoBehaviour): components on game objects, Unity's "destroyed equals null", Instantiate with
-// serialized-field copies, and the life-cycle calls that ../shared/ENGINE.md describes. Nothing is
-// drawn; the frame loop itself is in Engine.cs.
+// serialized-field copies, and Unity's life-cycle calls on adding, enabling and disabling. Nothing
+// is drawn; the frame loop itself is in Engine.cs.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -111,10 +111,10 @@ public class NoSound : MonoBehaviour
 
     public void AddAudioSource( AudioSource inSource )
     {
-        // mTransforms is not extended, so GetTransform and positional Play fail for sources added
-        // this way.
         mAudioSources.Add( inSource );
         mAudioSourceIndexes.Add( inSource.name, mAudioSources.Count - 1 );
+        System.Array.Resize( ref mTransforms, mAudioSources.Count );
+        mTransforms[mAudioSources.Count - 1] = inSource.transform;
     }
 
     public Transform GetTransform( string inAudioSourceName )

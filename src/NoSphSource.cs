@@ -182,7 +182,6 @@ public class NoSphSource : MonoBehaviour
 		{
 			material = inMat;
 			position = inPosition;
-			direction = inDir;
 			size = inSize;
 			speed = inSpeed;
 			delay = inDelay;
@@ -190,6 +189,7 @@ public class NoSphSource : MonoBehaviour
 			float dsMagnitude = Mathf.Sqrt(inDir.x * inDir.x + inDir.y * inDir.y);
 			inDir.x /= dsMagnitude;
 			inDir.y /= dsMagnitude;
+			direction = inDir;
 		}
 	};
 

@@ -144,7 +144,7 @@ public class NoUtil
 		// inPercent 0.75 stops at i=1, blending colour 1 into colour 2 at (0.75-0.5)/0.5 = 0.5.
 		float lInterval = 1f/(inColors.Length-1);
 		float lPercent = 0f;
-		float lMaxPercent = lInterval*inColors.Length;
+		float lMaxPercent = lInterval*(inColors.Length-1);
 		
 		if(inPercent>lMaxPercent){
 			inPercent = lMaxPercent;
@@ -468,6 +468,7 @@ public class NoUtil
 	public static void StampTextureColors(ref Color[] inTextureColors, int inTextureWidth , int inTextureHeight, ref Color[] inStampColors , int inStampWidth, int inStampHeight, int inX , int inY)
 	{
 		int lIndex = 0;
+		int lStampRowWidth = inStampWidth;
 		// The stamp is clipped at the texture's right and bottom edges. Each pixel adds the stamp
 		// colour scaled by its alpha and adds that alpha, so overlapping stamps accumulate and can
 		// exceed 1.
@@ -484,7 +485,7 @@ public class NoUtil
 			lIndex = ((inY+j)*inTextureWidth)+inX;
 			for(int i=0; i<inStampWidth; i++)
 			{	
-				lColor = inStampColors[j*inStampWidth+i];
+				lColor = inStampColors[j*lStampRowWidth+i];
 				inTextureColors[lIndex].r+=lColor.r*lColor.a;
 				inTextureColors[lIndex].g+=lColor.g*lColor.a;
 				inTextureColors[lIndex].b+=lColor.b*lColor.a;

@@ -38,6 +38,11 @@ public class SoundTests : EngineTest
         Assert.Null(sound.GetAudioSource("Nothing"));
         Assert.Throws<KeyNotFoundException>(() => sound.Stop("Nothing"));
         Assert.Equal(4, sound.audioSourceNames.Length);
+
+        AudioSource added = new GameObject("Added").AddComponent<AudioSource>();
+        sound.AddAudioSource(added);
+        sound.Play("Added", new Vector3(4, 5, 6));
+        Assert.True(added.isPlaying && added.transform.position == new Vector3(4, 5, 6));
     }
 
     [Fact]

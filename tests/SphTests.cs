@@ -28,7 +28,10 @@ public class SphTests : EngineTest
         var source = Create<NoSphSource>("Source");
         source.transform.position = new Vector3(1, 1, 0);
         source.Init(4, 4);
-        Frames(20);
+        Frames(1);
+        // Launched along the unit direction at speed 5, the first rows travel under 0.5 in a frame.
+        Assert.InRange(Particles().Max(p => p.x), 0f, 0.5f);
+        Frames(19);
         Vector3[] early = Particles();
         Assert.NotEmpty(early);
         Frames(40);

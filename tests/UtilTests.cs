@@ -86,6 +86,7 @@ public class UtilTests : EngineTest
         Assert.Equal(new Color(1, 128 / 255f, 0, 1), NoUtil.GetColor(255, 128, 0, 255));
         Assert.Equal(new Color(0.5f, 0.5f, 0, 1), NoUtil.GetColor(new[] { Color.red, Color.green, Color.blue }, 0.25f));
         Assert.Equal(new Color(0, 0.5f, 0.5f, 1), NoUtil.GetColor(new[] { Color.red, Color.green, Color.blue }, 0.75f));
+        Assert.Equal(Color.blue, NoUtil.GetColor(new[] { Color.red, Color.green, Color.blue }, 1.2f));
         Assert.Equal("1,234,567", NoUtil.GetComaSeperatedValue("1234567"));
         Assert.Equal("3.1", NoUtil.GetFloatString(3.14159f, 2));
         Assert.Equal(new[] { "1st", "2nd", "3rd", "11th" }, new[] { 1, 2, 3, 11 }.Select(NoUtil.GetPlaceString));
@@ -94,6 +95,10 @@ public class UtilTests : EngineTest
         NoUtil.StampTextureColors(ref pixels, 2, 2, ref stamp, 2, 1, 1, 1);
         Assert.Equal(new Color(0.5f, 0, 0, 0.5f), pixels[3]);
         Assert.Equal(Color.clear, pixels[2]);
+        var wide = new Color[8];
+        var square = new[] { Color.red, Color.green, Color.blue, Color.white };
+        NoUtil.StampTextureColors(ref wide, 4, 2, ref square, 2, 2, 3, 0);
+        Assert.Equal(new[] { Color.red, Color.blue }, new[] { wide[3], wide[7] });
     }
 
     [Fact]

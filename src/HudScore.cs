@@ -25,11 +25,10 @@ public class HudScore : MonoBehaviour {
         mScoreText = transform.Find( "Canvas/ScoreText" ).GetComponent<Text>();
         mScoreText.text = "0";
 
-        // The result of this lookup is discarded; the handlers below rely on Game.sInstance
-        // already being set when this Awake runs.
-        Object.FindObjectOfType<Game>();
-        Game.sInstance.HandleScoreChanged += OnScoreChanged;
-        Game.sInstance.HandleGameOverScore += OnGameOverScore;
+        // Looked up rather than read from Game.sInstance, which is only set once Game has awakened.
+        Game game = Object.FindObjectOfType<Game>();
+        game.HandleScoreChanged += OnScoreChanged;
+        game.HandleGameOverScore += OnGameOverScore;
     }
 
     IEnumerator DelayDisplay() {

@@ -44,12 +44,18 @@ public class PlayerControl : MonoBehaviour {
     }
 
     void OnHudTap() {
+        if ( mIsGameOver ) {
+            return;
+        }
         mIsActive = true;
         mPlayer.FireIsActive( mIsActive );
         NoSound.sInstance.Play( "PlayerActive" );
     }
 
     void OnTapUp() {
+        if ( mIsGameOver ) {
+            return;
+        }
         mIsActive = false;
         mPlayer.FireIsActive( mIsActive );
         // Each release cycles the colour, which is how the player picks a colour to match.

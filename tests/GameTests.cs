@@ -163,6 +163,19 @@ public class GameTests : GameTest
         Game.sInstance.FireAddPoints(1);
         Assert.Equal("3", Text("ScoreText"));
         Assert.Equal("x3", Text("MultiplierText"));
+
+        // A score overlay that wakes before its Game still hears that Game's score.
+        Engine.AddScene("HudBeforeGame", () =>
+        {
+            Transform canvas = new GameObject("Canvas").transform;
+            canvas.SetParent(new GameObject("Hud", typeof(HudScore)).transform, false);
+            foreach (string text in new[] { "HighScoreText", "ScoreShareText", "ScoreText" })
+                new GameObject(text, typeof(UnityEngine.UI.Text)).transform.SetParent(canvas, false);
+            new GameObject("Game", typeof(Game));
+        });
+        Engine.LoadSceneNow("HudBeforeGame");
+        Game.sInstance.FireScoreChanged(7);
+        Assert.Equal("7", Text("ScoreText"));
     }
 
     [Fact]
@@ -171,6 +184,8 @@ public class GameTests : GameTest
         StartGame();
         Transform camera = Shown("Camera").transform;
         LoseRound();
+        Run("up TapButton\ndown TapButton");
+        Assert.False(NoSound.sInstance.GetAudioSource("PlayerActive").isPlaying);
         int score = NoStats.Instance().GetIntStat("HighScoreZen").value;
         Assert.True(score > 0);
         Assert.Contains("GameServices: ReportScore " + score + " to Zen", log);

@@ -247,6 +247,7 @@ public class NoGameCenter : MonoBehaviour
     public void SignOut()
     {
         PlayGameServices.signOut();
+        OnSignedOut();
     }
 
 	public void ShowAchievementsBoard()

@@ -60,10 +60,9 @@ public class NoNetworkDataStat : MonoBehaviour
         /// A NoStatFloat.
         else if (mFloatStat != null)
         {
-            // float.Parse follows the current culture, so its decimal separator depends on the
-            // locale.
+            // The XML writes a dot as its decimal separator, whatever the device's locale.
             if (NoFileXML.IsTagInXML(mTag, inXML))
-                mFloatStat.SetStat(float.Parse(NoFileXML.GetXmlNodeString(mTag, inXML)), true);
+                mFloatStat.SetStat(float.Parse(NoFileXML.GetXmlNodeString(mTag, inXML), System.Globalization.CultureInfo.InvariantCulture), true);
         }
 
         /// A NoStatString.

@@ -1,10 +1,11 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 using System.Xml;
 
 /// <summary>
 /// Loads the XML at kURL + mXML at most once per app run, and at most once ever when
-/// mIsDataLoadedOnlyOnce is set and a listener has taken valid XML.
+/// mIsDataLoadedOnlyOnce is set and a listener has taken valid XML; each file is tracked on its own.
 /// </summary>
 public class NoNetworkLoadData : MonoBehaviour
 {
@@ -18,9 +19,9 @@ public class NoNetworkLoadData : MonoBehaviour
 	public bool mIsDebug;
 	private const string kRunOnlyOnceKey = "NoLoadData:IsDataLoadedOnlyOnce:HasRun";
 	/// <summary>
-	/// Static so that a second instance in a later scene does not request again.
+	/// Static so that a second instance in a later scene does not request the same file again.
 	/// </summary>
-	private static bool sIsFirstStart = true;
+	private static List<string> sRequestedXMLs = new List<string>();
 	private static string sData = ""; // saved across scenes
 
 	public string data
@@ -32,17 +33,17 @@ public class NoNetworkLoadData : MonoBehaviour
 	{
 		// The flag is only written after a listener received valid XML, so a failed or unhandled
 		// load is retried on a later launch.
-		if(mIsDataLoadedOnlyOnce && PlayerPrefs.GetInt(kRunOnlyOnceKey, 0) == 1)
+		if(mIsDataLoadedOnlyOnce && PlayerPrefs.GetInt(kRunOnlyOnceKey + mXML, 0) == 1)
 			return;
 
 		if(Application.internetReachability == NetworkReachability.NotReachable)
 			return;
 
-		if(sIsFirstStart && mIsDataLoadedOnFisrtStart)
+		if(!sRequestedXMLs.Contains(mXML) && mIsDataLoadedOnFisrtStart)
 		{
-			// Cleared before the request finishes, so a failed request is not retried until the
+			// Marked before the request finishes, so a failed request is not retried until the
 			// app restarts.
-			sIsFirstStart = false;
+			sRequestedXMLs.Add(mXML);
 			StartCoroutine(GetData(kURL + mXML)); // load data from xml online
 		}
 	}
@@ -74,7 +75,7 @@ public class NoNetworkLoadData : MonoBehaviour
 				HandleDataLoaded(NoFileXML.GetXml(sData));
 				// Without a listener nothing is marked as run, even for valid XML.
 				if(mIsDataLoadedOnlyOnce)
-					PlayerPrefs.SetInt(kRunOnlyOnceKey, 1);
+					PlayerPrefs.SetInt(kRunOnlyOnceKey + mXML, 1);
 			}
 
 			if(xml == null)

@@ -76,6 +76,15 @@ public class NoPhysicsBounce : MonoBehaviour
 		joint.zDrive = drive;
 	}
 
+	/// <summary>
+	/// The bounce body has no parent, so it goes with this component.
+	/// </summary>
+	private void OnDestroy()
+	{
+		if(mBounceBody != null)
+			Destroy(mBounceBody.gameObject);
+	}
+
 	private void OnDrawGizmos()
 	{
 		if(!mIsDebugDraw || mBounceBody == null)

@@ -19,9 +19,9 @@ public class NoPhysicsJointRig : MonoBehaviour
 		// clear before building a new one
 		if(mRigGameObject != null)
 		{
-			// Destroy is deferred, so RigCheck still sees the object and clears nothing; the
-			// fields are rebuilt below anyway.
-			Destroy(mRigGameObject);
+			// DestroyImmediate, as Destroy is not allowed in edit mode; RigCheck then clears the
+			// fields, which are rebuilt below.
+			DestroyImmediate(mRigGameObject);
 			RigCheck();
 		}
 

@@ -75,13 +75,13 @@ public class NoAnimationListener : MonoBehaviour
 				this.HandleAnimEventInt(this.mInt[inInt]);
 				return;
 			case OverrideType.kFloat:
-				this.HandleAnimEventFloat(this.mFloat[inInt]);
+				this.HandleAnimEventFloat?.Invoke(this.mFloat[inInt]);
 				return;
 			case OverrideType.kString:
-				this.HandleAnimEventString(this.mString[inInt]);
+				this.HandleAnimEventString?.Invoke(this.mString[inInt]);
 				return;
 			case OverrideType.kObject:
-				this.HandleAnimEventObject(this.mObject[inInt]);
+				this.HandleAnimEventObject?.Invoke(this.mObject[inInt]);
 				return;
 			}
 		}

@@ -54,9 +54,8 @@ public class NoLinePoint : MonoBehaviour {
 
 	/// <summary>
 	/// Crosses the directions of the segments around the current index with inForwardVector and
-	/// averages the two normalized results. At the first point only the outgoing segment is used.
-	/// At the last point only the incoming one is used, and v2 stays zero, so the result is half of
-	/// v1.
+	/// averages the two normalized results. At the first point only the outgoing segment is used,
+	/// and at the last point only the incoming one.
 	/// </summary>
 	public Vector3 GetNormal( Vector3 inForwardVector ) {
 		Vector3 v1 = Vector3.zero, v2 = Vector3.zero;
@@ -72,6 +71,7 @@ public class NoLinePoint : MonoBehaviour {
 			}
 		} else {
 			v1 = Vector3.Cross( Vector3.Normalize( points[mIndex] - points[mIndex - 1] ), inForwardVector );
+			v2 = v1;
 		}
 		v1.Normalize();
 		v2.Normalize();

@@ -307,11 +307,11 @@ public class NoMeshBirail : MonoBehaviour
         // 沿着堤顶线均匀的距离去采点
         for (int i = 0; i < mRows; i ++)
         {
-            currentDistance = i * stepDistance;
+            // Capped at the rail length, which rounding can push the last row past.
+            currentDistance = Mathf.Min(i * stepDistance, distances[distances.Length - 1]);
             for (int j = 1; j < distances.Length; j ++)
             {
-                // Row 0 matches the first segment with a ratio of 0. If no segment matches because
-                // of float rounding, the segment and ratio from the previous row are reused.
+                // Row 0 matches the first segment with a ratio of 0.
                 if (currentDistance <= distances[j])
                 {
                     beginIndex = j - 1;

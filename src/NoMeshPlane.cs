@@ -167,6 +167,10 @@ public class NoMeshPlane : MonoBehaviour
 
         Vector3[] verts;
         verts = new Vector3[mRows * mColums];
+        if (verts.Length > 65535)
+        {
+            mMesh.indexFormat = UnityEngine.Rendering.IndexFormat.UInt32;
+        }
 
 
         for (int i = 0; i < mRows; i++)
@@ -290,7 +294,9 @@ public class NoMeshPlane : MonoBehaviour
         mMesh.normals = normals;
 
         mMesh.RecalculateNormals();
-        mMesh.Optimize();
+        // Reorders the triangles only: the uvs and verts setters and SetUVScale write the vertices
+        // in row and column order.
+        mMesh.OptimizeIndexBuffers();
     }
 
     public void SetUVScaleOneToOne()

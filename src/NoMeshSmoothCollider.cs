@@ -447,12 +447,11 @@ public class NoMeshSmoothCollider : MonoBehaviour
     /// Gets the surface info at a give U and V.
     public void GetSurfaceInfo(ref SurfaceInfoRequest inInfo)
     {
-        // The offset UV copies the input before clamping. The forward sample may therefore start
-        // past 0.999 and is clamped again inside GetCatmullSurfacePos.
-        Vector2 lOffsetUV = inInfo.mInUV;
-
         inInfo.mInUV.x = Mathf.Clamp(inInfo.mInUV.x, 0, 0.999f);
         inInfo.mInUV.y = Mathf.Clamp(inInfo.mInUV.y, 0, 0.999f);
+
+        // The offset samples step from the clamped UV, so they never land on the same point.
+        Vector2 lOffsetUV = inInfo.mInUV;
 
         inInfo.mOutPos = GetCatmullSurfacePos(inInfo.mInUV); ;
  
@@ -860,7 +859,9 @@ public class NoMeshSmoothCollider : MonoBehaviour
         /// Just drawing a sphere at the 0, 0 uv corrdinate to make sure it all works.
         /// Its helpful to update this when inturpolating the space around the 
         /// surface of the mesh.
-        Gizmos.DrawWireSphere(GetCatmullSurfacePos(new Vector2(0, 0)), 0.1f);
+        /// Skipped until Init has built the quad strips.
+        if (mQuadStrips != null && mQuadStrips.Length > 0)
+            Gizmos.DrawWireSphere(GetCatmullSurfacePos(new Vector2(0, 0)), 0.1f);
 
         /// This is just for unit testing in the editor.
         bool lIsFalse = false;

@@ -161,12 +161,13 @@ public class NoSphSimulation : MonoBehaviour
 	#region Methods
 
 	/// <summary>
-	/// Requires Init to have allocated mParticles. Each call claims the next 500 slots, places them
-	/// uniformly at random in the box, and gives each one the mass value 0.10.
+	/// Requires Init to have allocated mParticles. Each call claims the next 500 slots, or as many
+	/// as are left below kMaxParticleCount, places them uniformly at random in the box, and gives
+	/// each one the mass value 0.10.
 	/// </summary>
 	public void AddParticles()
 	{
-		const int aCount = 500;
+		int aCount = Mathf.Min(500, kMaxParticleCount - mParticleCount);
 		for(int aIndex = mParticleCount; aIndex < mParticleCount + aCount; ++ aIndex)
 		{
 			Particle aParticle = mParticles[aIndex];

@@ -427,13 +427,13 @@ public class NoSphSource : MonoBehaviour
 		int aParticlesEmittedCount = 0;
 		for (int index = 0; index < kEmitterCount; index++)
 		{
-			Emitter aEmitter = emitters[index];
+			ref Emitter aEmitter = ref emitters[index];
 			if (aEmitter.count >= kParticleCount)
 			{
 				continue;
 			}
 
-			aEmitter.delay -= aParticlesEmittedCount * kDt;
+			aEmitter.delay -= kDt;
 			if (aEmitter.delay > 0)
 			{
 				continue;

@@ -155,7 +155,7 @@ public class NoSplinePoint{
 
         // The handles are siblings of the root, not children, so they are moved explicitly. When
         // locked they are rebuilt from the stored line and distances; otherwise they are shifted
-        // by the root's local delta.
+        // by the root's local delta, in the parent space they share with it.
         if (mRoot.localPosition != mRootLastLocalPos)
         {
             mIsChanged = true;
@@ -167,8 +167,8 @@ public class NoSplinePoint{
             }
             else
             {
-                mHandle0.position += mRoot.localPosition - mRootLastLocalPos;
-                mHandle1.position += mRoot.localPosition - mRootLastLocalPos;
+                mHandle0.localPosition += mRoot.localPosition - mRootLastLocalPos;
+                mHandle1.localPosition += mRoot.localPosition - mRootLastLocalPos;
                 mHandle0LastLocalPos = mHandle0.localPosition;
                 mHandle1LastLocalPos = mHandle1.localPosition;
             }

@@ -49,8 +49,8 @@ public class NoUtil
 	public static float GetAngleBetweenTwoPoints(Transform inTransform0,Transform inTransform1)
 	{
 		Vector3 lPoint = inTransform1.position - inTransform0.position;
-		lPoint = inTransform1.InverseTransformPoint(lPoint);
-		// Atan2 gives degrees in the range -180 to 180 from the x and y of the transformed offset.
+		lPoint = inTransform1.InverseTransformDirection(lPoint);
+		// Atan2 gives degrees in the range -180 to 180 from the x and y of the turned offset.
 		return Mathf.Atan2(lPoint.y,lPoint.x) * Mathf.Rad2Deg;
 	}
 	public static Vector3 GetBezierPoint(Vector3 inPos0, Vector3 inPos1, Vector3 inPos2, float inT)
@@ -197,10 +197,10 @@ public class NoUtil
 	public static string GetFloatString(float inFloat , int inDecimalPlaces)
 	{
 		string lFloat = inFloat.ToString();
-		// Truncates rather than rounds, cutting the string at the point's index plus
-		// inDecimalPlaces. Strings without a point are returned unchanged.
-		if(lFloat.Contains(".") && (lFloat.IndexOf('.')+inDecimalPlaces) < lFloat.Length)
-			lFloat = lFloat.Remove(lFloat.IndexOf('.')+inDecimalPlaces);
+		// Truncates rather than rounds, keeping inDecimalPlaces digits after the point. Strings
+		// without a point are returned unchanged.
+		if(lFloat.Contains(".") && (lFloat.IndexOf('.')+inDecimalPlaces+1) < lFloat.Length)
+			lFloat = lFloat.Remove(lFloat.IndexOf('.')+inDecimalPlaces+1);
 		return lFloat;
 	}
 

@@ -56,6 +56,7 @@ public class LineTests : EngineTest
         point.TranslateAlongLine(10);
         Assert.True(point.isAtEnd);
         Assert.Equal(new Vector3(3, 4, 0), point.pos);
+        Assert.Equal(new Vector3(1, 0, 0), point.GetNormal(Vector3.forward));
         point.TranslateAlongLine(-20);
         Assert.True(point.isAtStart);
         point.TranslatePercentOfLine(3f / 7);

@@ -65,6 +65,11 @@ public class MeshTests : EngineTest
         Assert.All(mesh.vertices, v => Assert.InRange(v.x, -0.01f, 4.01f));
         Assert.Contains(mesh.vertices, v => Vector3.Distance(v, Vector3.zero) < 0.01f);
         Assert.Contains(mesh.vertices, v => Vector3.Distance(v, new Vector3(4, 0, 10)) < 0.01f);
+
+        // With 40 rows the even steps round past the rails' length; the last row still ends them.
+        birail.mRows = 40;
+        Engine.ContextMenu(birail, "Build");
+        Assert.Contains(birail.GetComponent<MeshFilter>().sharedMesh.vertices, v => Vector3.Distance(v, new Vector3(4, 0, 10)) < 0.01f);
     }
 
     [Fact]
@@ -75,6 +80,7 @@ public class MeshTests : EngineTest
         plane.transform.position = new Vector3(10, 0, 0);
         plane.gameObject.AddComponent<MeshCollider>().sharedMesh = plane.mesh;
         var smooth = plane.gameObject.AddComponent<NoMeshSmoothCollider>();
+        Engine.DrawGizmos();
         smooth.Init();
 
         Assert.Equal(4f, smooth.centerLineDis, 2);
@@ -85,6 +91,9 @@ public class MeshTests : EngineTest
         Assert.True(info.mIsInfoFound);
         Assert.Equal(0.999f, info.mInUV.y);
         Assert.True(Vector3.Distance(new Vector3(11, 0, 4), info.mOutPos) < 0.01f);
+        Assert.Equal(1f, Mathf.Abs(info.mOutUp.y), 3);
+        info = new NoMeshSmoothCollider.SurfaceInfoRequest { mInUV = new Vector2(-0.01f, -0.01f) };
+        smooth.GetSurfaceInfo(ref info);
         Assert.Equal(1f, Mathf.Abs(info.mOutUp.y), 3);
     }
 }

@@ -46,6 +46,14 @@ public class PartsTests : EngineTest
         listener.mString = new[] { "a", "b" };
         go.SendMessage("OnAnimationEventInt", 0);
         Assert.Equal(new object[] { "event", 1, 0.5f, "s", go, 9, "a" }, seen);
+
+        // A table whose own event has no listener raises nothing.
+        var intOnly = Create<NoAnimationListener>("IntOnly");
+        intOnly.HandleAnimEventInt += i => seen.Add(i);
+        intOnly.mType = NoAnimationListener.OverrideType.kFloat;
+        intOnly.mFloat = new[] { 0.25f };
+        intOnly.gameObject.SendMessage("OnAnimationEventInt", 0);
+        Assert.Equal(7, seen.Count);
     }
 
     [Fact]

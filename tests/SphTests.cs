@@ -62,6 +62,9 @@ public class SphTests : EngineTest
         InAssets(sim.LoadInitialState);
         Vector3[] loaded = Particles();
         for (int i = 0; i < start.Length; i++) Assert.True(Vector3.Distance(start[i], loaded[i]) < 1e-4f);
+        // Batches stop at the 5000 slots.
+        for (int i = 0; i < 10; i++) sim.AddParticles();
+        Assert.Equal(5000, Particles().Length);
     }
 
     [Fact]

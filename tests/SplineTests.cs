@@ -87,5 +87,15 @@ public class SplineTests : EngineTest
         Assert.Equal(new Vector3(-Mathf.Sqrt(5), 2, 0), point.mHandle1.position);
         point.UpdateForward(false);
         Assert.True(Vector3.Dot(point.mRoot.forward, Vector3.left) > 0.999f);
+
+        // Unlocked handles follow the root by the same world step under a turned, scaled spline.
+        spline.transform.localScale = new Vector3(2, 2, 2);
+        spline.transform.rotation = Quaternion.Euler(0, 90, 0);
+        point.UpdateMovement();
+        point.isHandlesLocked = false;
+        Vector3 handle0 = point.mHandle0.position;
+        point.mRoot.position += new Vector3(1, 0, 0);
+        point.UpdateMovement();
+        Assert.True(Vector3.Distance(handle0 + new Vector3(1, 0, 0), point.mHandle0.position) < 1e-4f);
     }
 }

@@ -66,6 +66,10 @@ public class UtilTests : EngineTest
         Assert.Equal(new Vector3(0, 1, 0), b);
         Assert.False(NoUtil.GetClosestPointsOnTwoLines(out a, out b, Vector3.zero, Vector3.right, Vector3.up, Vector3.right));
         Assert.Equal(0.5f, NoUtil.GetArea2DTriangle(new Vector2(1, 0), new Vector2(0, 1), Vector2.zero));
+        Transform from = new GameObject("From").transform, to = new GameObject("To").transform;
+        from.position = new Vector3(10, 0, 0);
+        to.position = new Vector3(10, 5, 0);
+        Assert.Equal(90f, NoUtil.GetAngleBetweenTwoPoints(from, to), 3);
         Assert.Equal(1, NoUtil.GetSide(Vector3.forward, Vector3.zero, Vector3.left, Vector3.up) * -1);
         Assert.Equal(new Vector3(3, 2, 0), NoUtil.GetGroundSlideVelocity(Vector3.up, new Vector3(3, -2, 0), 1));
         Assert.Equal(Vector3.zero, NoUtil.GetCollisionVelocity(1, 1, 1, 1, Vector3.right, Vector3.zero));
@@ -88,7 +92,7 @@ public class UtilTests : EngineTest
         Assert.Equal(new Color(0, 0.5f, 0.5f, 1), NoUtil.GetColor(new[] { Color.red, Color.green, Color.blue }, 0.75f));
         Assert.Equal(Color.blue, NoUtil.GetColor(new[] { Color.red, Color.green, Color.blue }, 1.2f));
         Assert.Equal("1,234,567", NoUtil.GetComaSeperatedValue("1234567"));
-        Assert.Equal("3.1", NoUtil.GetFloatString(3.14159f, 2));
+        Assert.Equal("3.14", NoUtil.GetFloatString(3.14159f, 2));
         Assert.Equal(new[] { "1st", "2nd", "3rd", "11th" }, new[] { 1, 2, 3, 11 }.Select(NoUtil.GetPlaceString));
         var pixels = new Color[4];
         var stamp = new[] { new Color(1, 0, 0, 0.5f), new Color(1, 0, 0, 0.5f) };

@@ -153,7 +153,9 @@ namespace UnityEngine
         public Color[] colors = new Color[0];
         public Vector4[] tangents = new Vector4[0];
         public int vertexCount => vertices.Length;
+        public Rendering.IndexFormat indexFormat = Rendering.IndexFormat.UInt16;
         public void Optimize() { }
+        public void OptimizeIndexBuffers() { }
         public void Clear()
         {
             vertices = normals = new Vector3[0];
@@ -250,4 +252,9 @@ namespace UnityEngine
         public static void Box(string text, params GUILayoutOption[] options) { }
         public static bool Button(string text, params GUILayoutOption[] options) => false;
     }
+}
+
+namespace UnityEngine.Rendering
+{
+    public enum IndexFormat { UInt16, UInt32 }
 }

@@ -424,7 +424,6 @@ public class NoSphSource : MonoBehaviour
 			return;
 		}
 
-		int aParticlesEmittedCount = 0;
 		for (int index = 0; index < kEmitterCount; index++)
 		{
 			ref Emitter aEmitter = ref emitters[index];
@@ -463,8 +462,6 @@ public class NoSphSource : MonoBehaviour
 				aParticle.mM = aEmitter.material.mass;
 			}
 		}
-
-		aParticlesEmittedCount = 0;
 	}
 
 	/// <summary>

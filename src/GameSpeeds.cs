@@ -20,8 +20,9 @@ public class GameSpeeds : MonoBehaviour
     mActiveSpeeds = new List<float>();
     mAvailableSpeeds = new List<float>();
 
-    // Step of (10 - 3) / 32, so 32 speeds run from 3 up to 9.78125, never reaching kMaxSpeed.
-    float lAdd = 0.21875f;
+    // A step of (10 - 3) / 32 = 0.21875, so 32 speeds run from 3 up to 9.78125, never reaching
+    // kMaxSpeed.
+    float lAdd = (kMaxSpeed - kMinSpeed) / kSpeedCount;
 
     for (int lCount = 0; lCount < kSpeedCount; lCount++)
       mAvailableSpeeds.Add(kMinSpeed + (lAdd * lCount));

@@ -31,7 +31,7 @@ public class HudButtons : MonoBehaviour
   private NoButtonEvents mInsanityButton;
   private NoButtonEvents mMoreGamesButton;
   private NoButtonEvents mPlayButton;
-  private NoButtonEvents mSharedButton;
+  private NoButtonEvents mShareButton;
   private NoButtonEvents mTapButton;
   private NoButtonEvents mZenButton;
 
@@ -48,9 +48,9 @@ public class HudButtons : MonoBehaviour
 		mLeaderboardButton.HandlePointerClick += OnClick;
 		mLeaderboardButton.HandlePointerClickDelay += OnLeaderboardButton;
 
-    mSharedButton = GetButton("ShareButton");
-		mSharedButton.HandlePointerClick += OnClick;
-		mSharedButton.HandlePointerClickDelay += OnShareButton;
+    mShareButton = GetButton("ShareButton");
+		mShareButton.HandlePointerClick += OnClick;
+		mShareButton.HandlePointerClickDelay += OnShareButton;
 
     mPlayButton = GetButton("PlayButton");
 		mPlayButton.HandlePointerClick += OnClick;
@@ -83,7 +83,7 @@ public class HudButtons : MonoBehaviour
 
     mMoreGamesButton.gameObject.SetActive(false);
     mLeaderboardButton.gameObject.SetActive(false);
-    mSharedButton.gameObject.SetActive(false);
+    mShareButton.gameObject.SetActive(false);
     mPlayButton.gameObject.SetActive(false);
 
     Game lGame = FindObjectOfType<Game>();
@@ -128,7 +128,7 @@ public class HudButtons : MonoBehaviour
 
     mMoreGamesButton.gameObject.SetActive(true);
     mLeaderboardButton.gameObject.SetActive(true);
-    mSharedButton.gameObject.SetActive(true);
+    mShareButton.gameObject.SetActive(true);
     mPlayButton.gameObject.SetActive(true);
     mZenButton.gameObject.SetActive(true);
     mInsanityButton.gameObject.SetActive(true);

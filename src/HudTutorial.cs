@@ -20,7 +20,7 @@ public class HudTutorial : MonoBehaviour {
         mText1.gameObject.SetActive( false );
 
         Game game = Object.FindObjectOfType<Game>();
-        game.HandleTutorialStarted += OnTutoiralStarted;
+        game.HandleTutorialStarted += OnTutorialStarted;
         game.HandleGameOver += OnGameOver;
     }
 
@@ -39,7 +39,7 @@ public class HudTutorial : MonoBehaviour {
     /// <summary>
     /// Steps outside 0 to 3 leave both texts visible with whatever they last held.
     /// </summary>
-    void OnTutoiralStarted( int inT ) {
+    void OnTutorialStarted( int inT ) {
 
         mText0.gameObject.SetActive( true );
         mText1.gameObject.SetActive( true );

@@ -68,7 +68,7 @@ public class PlayerVis : MonoBehaviour {
         yield return new WaitForSeconds( 0.2f );
 
         mSphereRenderer.gameObject.SetActive( false );
-        mHaloParticles.gameObject.SetActive( false );;
+        mHaloParticles.gameObject.SetActive( false );
 
         // Chunks use the material the sphere wore when it died, so the debris matches its last
         // colour.

@@ -24,7 +24,7 @@ public class Sphere : MonoBehaviour {
     /// Raising this assigns the orb's colour; SphereCollision then reactivates the orb and starts
     /// its grace period.
     /// </summary>
-    public void FireSetColColor( GameColors.ColorMat inColorMat ) {
+    public void FireSetColorMat( GameColors.ColorMat inColorMat ) {
         if ( HandleSetColorMat != null ) {
             HandleSetColorMat( inColorMat );
         }

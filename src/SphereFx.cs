@@ -27,7 +27,7 @@ public class SphereFx : MonoBehaviour {
         mSparkleParticle = goParticle.GetComponent<ParticleSystem>();
 
         Sphere sphere = GetComponent<Sphere>();
-        sphere.HandleSetColorMat += OnSetColColor;
+        sphere.HandleSetColorMat += OnSetColorMat;
         sphere.HandleAbsorb += OnAbsorb;
 
         Object.FindObjectOfType<Game>().HandleGameOver += OnGameOver;
@@ -67,7 +67,7 @@ public class SphereFx : MonoBehaviour {
         StartCoroutine( DelayDeath() );
     }
 
-    void OnSetColColor( GameColors.ColorMat inT ) {
+    void OnSetColorMat( GameColors.ColorMat inT ) {
         mColor = inT.mColor;
         mFx.FireSphereBirth( mColor );
         NoSound.sInstance.Play( "SphereBirth" );

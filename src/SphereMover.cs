@@ -20,8 +20,8 @@ public class SphereMover : MonoBehaviour
     // --- PRIVATE METHODS ---
     void Awake() {
         // init line point
-        GameObject lSplinePoint = new GameObject("SphereLinePoint");
-        mLinePoint = lSplinePoint.AddComponent<NoLinePoint>();
+        GameObject lLinePoint = new GameObject("SphereLinePoint");
+        mLinePoint = lLinePoint.AddComponent<NoLinePoint>();
         mLinePoint.mIsOrientSmoothed = true;
         mLinePoint.mIsOrientToLine = true;
         mLinePoint.mIsTransformTranslated = true;
@@ -72,8 +72,7 @@ public class SphereMover : MonoBehaviour
         mLinePoint.TranslateAlongLine(mSpeed * Time.deltaTime);
 
         // set position
-        Vector3 lPos = mSkewTransform.localToWorldMatrix.MultiplyPoint(mLinePoint.pos); 
-        transform.position = lPos;
+        transform.position = mSkewTransform.localToWorldMatrix.MultiplyPoint(mLinePoint.pos);
         // MultiplyVector applies the skew's rotation and scale without its translation, so the
         // facing matches the skewed path.
         mSphere.FireSetForward(mSkewTransform.localToWorldMatrix.MultiplyVector(mLinePoint.transform.forward));

@@ -55,7 +55,7 @@ public class SphereVis : MonoBehaviour
 
 
         // broadcast
-        mSphere.FireSetColColor(lColor);
+        mSphere.FireSetColorMat(lColor);
 
         // set trail color
         mTrailRenderer.material.SetColor("_TintColor", lColor.mColor);

@@ -67,7 +67,7 @@ public class NoMeshBirail : MonoBehaviour
         Color[] colors;
         float[] distances;
 
-        TriangleDir mTriangleDir = TriangleDir.kRightLeft;
+        TriangleDir triangleDir = TriangleDir.kRightLeft;
 
         switch (mType)
         {
@@ -137,10 +137,10 @@ public class NoMeshBirail : MonoBehaviour
         // Each grid cell gives two triangles of three indices. A 3x3 grid has 2*2 cells, so it
         // needs 24 indices.
         triangles = new int[(columCount - 1) * (rowCount - 1) * 6];
-        int mTriIndex = 0;
+        int triIndex = 0;
         for (int i = 0; i < rowCount - 1; i++)
         {
-            for (int j = 0; j < columCount - 1; j++, mTriIndex += 6)
+            for (int j = 0; j < columCount - 1; j++, triIndex += 6)
             {
                 int vertIndex1 = i * columCount + j;
                 int vertIndex2 = vertIndex1 + 1;
@@ -148,56 +148,56 @@ public class NoMeshBirail : MonoBehaviour
                 int vertIndex4 = vertIndex3 + 1;
                 if (isClockwise)
                 {
-                    switch (mTriangleDir)
+                    switch (triangleDir)
                     {
                         case TriangleDir.kLeftRight:
                             {
-                                triangles[mTriIndex] = vertIndex1;
-                                triangles[mTriIndex + 1] = vertIndex2;
-                                triangles[mTriIndex + 2] = vertIndex3;
-                                triangles[mTriIndex + 3] = vertIndex3;
-                                triangles[mTriIndex + 4] = vertIndex2;
-                                triangles[mTriIndex + 5] = vertIndex4;
+                                triangles[triIndex] = vertIndex1;
+                                triangles[triIndex + 1] = vertIndex2;
+                                triangles[triIndex + 2] = vertIndex3;
+                                triangles[triIndex + 3] = vertIndex3;
+                                triangles[triIndex + 4] = vertIndex2;
+                                triangles[triIndex + 5] = vertIndex4;
                             }
                             break;
 
                         case TriangleDir.kRightLeft:
                             {
-                                triangles[mTriIndex] = vertIndex1;
-                                triangles[mTriIndex + 1] = vertIndex2;
-                                triangles[mTriIndex + 2] = vertIndex4;
-                                triangles[mTriIndex + 3] = vertIndex4;
-                                triangles[mTriIndex + 4] = vertIndex3;
-                                triangles[mTriIndex + 5] = vertIndex1;
+                                triangles[triIndex] = vertIndex1;
+                                triangles[triIndex + 1] = vertIndex2;
+                                triangles[triIndex + 2] = vertIndex4;
+                                triangles[triIndex + 3] = vertIndex4;
+                                triangles[triIndex + 4] = vertIndex3;
+                                triangles[triIndex + 5] = vertIndex1;
                             }
                             break;
                     }
                 }
                 else
                 {
-                    switch (mTriangleDir)
+                    switch (triangleDir)
                     {
                         case TriangleDir.kLeftRight:
                             {
 
-                                triangles[mTriIndex] = vertIndex3;
-                                triangles[mTriIndex + 1] = vertIndex2;
-                                triangles[mTriIndex + 2] = vertIndex1;
-                                triangles[mTriIndex + 3] = vertIndex4;
-                                triangles[mTriIndex + 4] = vertIndex2;
-                                triangles[mTriIndex + 5] = vertIndex3;
+                                triangles[triIndex] = vertIndex3;
+                                triangles[triIndex + 1] = vertIndex2;
+                                triangles[triIndex + 2] = vertIndex1;
+                                triangles[triIndex + 3] = vertIndex4;
+                                triangles[triIndex + 4] = vertIndex2;
+                                triangles[triIndex + 5] = vertIndex3;
                             }
                             break;
 
                         case TriangleDir.kRightLeft:
                             {
 
-                                triangles[mTriIndex] = vertIndex1;
-                                triangles[mTriIndex + 1] = vertIndex4;
-                                triangles[mTriIndex + 2] = vertIndex2;
-                                triangles[mTriIndex + 3] = vertIndex1;
-                                triangles[mTriIndex + 4] = vertIndex3;
-                                triangles[mTriIndex + 5] = vertIndex4;
+                                triangles[triIndex] = vertIndex1;
+                                triangles[triIndex + 1] = vertIndex4;
+                                triangles[triIndex + 2] = vertIndex2;
+                                triangles[triIndex + 3] = vertIndex1;
+                                triangles[triIndex + 4] = vertIndex3;
+                                triangles[triIndex + 5] = vertIndex4;
                             }
                             break;
                     }
@@ -284,7 +284,7 @@ public class NoMeshBirail : MonoBehaviour
     {
         float currentDistance = 0;
         float stepDistance = 0;
-        float linerRatio = 0;
+        float linearRatio = 0;
         int beginIndex = 0;
         int endIndex = 0;
         outOutsideRotations = new Quaternion[mRows];
@@ -318,7 +318,7 @@ public class NoMeshBirail : MonoBehaviour
                     endIndex = j;
                     // The distance ratio is used as the Bezier parameter directly, so the spacing
                     // is only approximately even in arc length.
-                    linerRatio = (currentDistance - distances[j - 1]) / (distances[j] - distances[j - 1]);
+                    linearRatio = (currentDistance - distances[j - 1]) / (distances[j] - distances[j - 1]);
                     break;
                 }
             }
@@ -327,17 +327,17 @@ public class NoMeshBirail : MonoBehaviour
             NoSplinePoint endPoint = mInsideSpline.points[endIndex];
             Vector3[] controlPoints = new Vector3[] { beginPoint.mRoot.position, beginPoint.mHandle1.position, endPoint.mHandle0.position, endPoint.mRoot.position };
             //点
-            outInsidePoints[i] = NoSplineUtil.GetPoint(controlPoints, linerRatio);
+            outInsidePoints[i] = NoSplineUtil.GetPoint(controlPoints, linearRatio);
             //旋转值
-            outInsideRotations[i] = NoSplineUtil.GetRotation(controlPoints, linerRatio, NoSplineUtil.GetCatmullUp(mInsideSpline, beginIndex, linerRatio));
+            outInsideRotations[i] = NoSplineUtil.GetRotation(controlPoints, linearRatio, NoSplineUtil.GetCatmullUp(mInsideSpline, beginIndex, linearRatio));
 
             beginPoint = mOutsideSpline.points[beginIndex];
             endPoint = mOutsideSpline.points[endIndex];
             controlPoints = new Vector3[] { beginPoint.mRoot.position, beginPoint.mHandle1.position, endPoint.mHandle0.position, endPoint.mRoot.position };
             //点
-            outOutsidePoints[i] = NoSplineUtil.GetPoint(controlPoints, linerRatio);
+            outOutsidePoints[i] = NoSplineUtil.GetPoint(controlPoints, linearRatio);
             //旋转值
-            outOutsideRotations[i] = NoSplineUtil.GetRotation(controlPoints, linerRatio, NoSplineUtil.GetCatmullUp(mOutsideSpline, beginIndex, linerRatio));
+            outOutsideRotations[i] = NoSplineUtil.GetRotation(controlPoints, linearRatio, NoSplineUtil.GetCatmullUp(mOutsideSpline, beginIndex, linearRatio));
         }
     }
 

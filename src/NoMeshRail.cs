@@ -64,7 +64,7 @@ public class NoMeshRail : MonoBehaviour
         Vector2[] uvs = null;
         Color[] colors;
         float[] distances;
-        TriangleDir mTriangleDir = TriangleDir.kRightLeft;
+        TriangleDir triangleDir = TriangleDir.kRightLeft;
 
         switch (mType)
         {
@@ -131,7 +131,7 @@ public class NoMeshRail : MonoBehaviour
                 int vertIndex4 = vertIndex3 + 1;
                 if (isClockwise)
                 {
-                    switch (mTriangleDir)
+                    switch (triangleDir)
                     {
                         case TriangleDir.kLeftRight:
                             {
@@ -158,7 +158,7 @@ public class NoMeshRail : MonoBehaviour
                 }
                 else
                 {
-                    switch (mTriangleDir)
+                    switch (triangleDir)
                     {
                         case TriangleDir.kLeftRight:
                             {

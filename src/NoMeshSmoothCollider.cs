@@ -453,7 +453,7 @@ public class NoMeshSmoothCollider : MonoBehaviour
         // The offset samples step from the clamped UV, so they never land on the same point.
         Vector2 lOffsetUV = inInfo.mInUV;
 
-        inInfo.mOutPos = GetCatmullSurfacePos(inInfo.mInUV); ;
+        inInfo.mOutPos = GetCatmullSurfacePos(inInfo.mInUV);
  
         /// Determin the forward.
         lOffsetUV.y += 0.0001f;

@@ -173,7 +173,7 @@ public class NoSphSimulation : MonoBehaviour
 			Particle aParticle = mParticles[aIndex];
 			aParticle.mX = UnityEngine.Random.Range(mLowerLeftBounds.x, mUpperRightBounds.x);
 			aParticle.mY = UnityEngine.Random.Range(mLowerLeftBounds.y, mUpperRightBounds.y);
-			aParticle.mM = kNearStiffness;
+			aParticle.mM = 0.10f;
 		}
 		mParticleCount += aCount;
 	}
@@ -215,7 +215,7 @@ public class NoSphSimulation : MonoBehaviour
 
 		if (aAnimation != null && aAnimation.clip != null)
 		{
-			aAnimation[aAnimation.clip.name].time += 1.0f / 30;
+			aAnimation[aAnimation.clip.name].time += 1.0f / kFrameRate;
 			aAnimation.Play();
 			aAnimation.Sample();
 		}

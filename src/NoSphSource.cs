@@ -82,13 +82,13 @@ public class NoSphSource : MonoBehaviour
 	const int kWallCount = 4;
 
 	/// <summary>
-	/// Cells are kH wide. With the width cast to 16 and coordinates clamped to 1..14, the largest
-	/// index is 14 + 14 × 16 = 238, inside the 277 cells.
+	/// Cells are kH wide, so the view is about 16.67 cells across and holds 277 cells. With the
+	/// width cast to 16 and coordinates clamped to 1..14, the largest index is 14 + 14 × 16 = 238.
 	/// </summary>
-	private const float kCellSize = 0.3f;
-	private const float kGridWidth = 16.666666f;
-	private const float kGridHeight = 16.666666f;
-	private const int kGridCellCount = 277;
+	private const float kCellSize = kH;
+	private const float kGridWidth = kViewWidth / kCellSize;
+	private const float kGridHeight = kViewHeight / kCellSize;
+	private const int kGridCellCount = (int)(kGridWidth * kGridHeight);
 
 	private const int kEmitterCount = 1;
 
